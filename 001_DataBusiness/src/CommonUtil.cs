@@ -37,7 +37,7 @@ namespace DataBusiness
                         arrList.Add(ht);//动态数组添加新的行数据(以键值对存储的Hashtable类型)                       
                     }
 
-                    result = JavaScriptConvert.SerializeObject(arrList);
+                    result = JsonConvert.SerializeObject(arrList);
                 }
                 catch (Exception ex)
                 {
@@ -72,7 +72,7 @@ namespace DataBusiness
                     arrList.Add(ht);//动态数组添加新的行数据(以键值对存储的Hashtable类型)                       
                 }
 
-                result = JavaScriptConvert.SerializeObject(arrList);
+                result = JsonConvert.SerializeObject(arrList);
             }
             catch (Exception)
             {
