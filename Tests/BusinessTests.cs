@@ -59,18 +59,13 @@ namespace Tests
             DatabaseFixture.AddType(root, "second", 802, 2);
             DatabaseFixture.AddType(root, "first", 802, 1);
             TypeBusiness types = new TypeBusiness();
-            Assert.Equal(new[] { "first", "second" }, Names(types.GetAllByNode(root)));
-            Assert.Equal(new[] { "first", "second" }, Names(types.GetAllByLevelNum(802)));
-            DataTable all = types.GetAll().Tables[0];
-            Assert.Equal(new[] { "ID", "TypeCName" }, all.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
-            string[] names = Names(types.GetAll());
+            Assert.Equal(new object[] { "first", "second" }, DatabaseFixture.Column(types.GetAllByNode(root), "TypeCName"));
+            Assert.Equal(new object[] { "first", "second" }, DatabaseFixture.Column(types.GetAllByLevelNum(802), "TypeCName"));
+            DataSet all = types.GetAll();
+            Assert.Equal(new[] { "ID", "TypeCName" }, all.Tables[0].Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            object[] names = DatabaseFixture.Column(all, "TypeCName");
             Assert.Equal(SampleAccess.GetCount("select count(*) from TypeTable"), names.Length);
             Assert.True(Array.IndexOf(names, "first") < Array.IndexOf(names, "second"));
-        }
-
-        static string[] Names(DataSet ds)
-        {
-            return ds.Tables[0].Rows.Cast<DataRow>().Select(r => (string)r["TypeCName"]).ToArray();
         }
     }
 }

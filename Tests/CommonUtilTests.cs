@@ -31,9 +31,9 @@ namespace Tests
             for (int i = 1; i <= 5; i++)
                 SampleAccess.Add("insert into MyTechnic(PID,OrderNum) values(1002,@OrderNum)", new SqlParameter("@OrderNum", i));
             DataSet page = CommonUtil.PaginationBySQL("OrderNum", "desc", 2, 2, "select OrderNum from MyTechnic where PID = 1002");
-            Assert.Equal(new object[] { 3, 2 }, Column(page, "OrderNum"));
-            object[] ids = Column(SampleAccess.GetMoreRow("select ID from MyTechnic order by ID"), "ID");
-            Assert.Equal(ids.Skip(2).Take(2), Column(CommonUtil.PaginationByTableName("ID", "asc", 2, 2, "MyTechnic"), "ID"));
+            Assert.Equal(new object[] { 3, 2 }, DatabaseFixture.Column(page, "OrderNum"));
+            object[] ids = DatabaseFixture.Column(SampleAccess.GetMoreRow("select ID from MyTechnic order by ID"), "ID");
+            Assert.Equal(ids.Skip(2).Take(2), DatabaseFixture.Column(CommonUtil.PaginationByTableName("ID", "asc", 2, 2, "MyTechnic"), "ID"));
         }
 
         [Fact]
@@ -46,11 +46,6 @@ namespace Tests
             Assert.Equal(before + 1, CommonUtil.GetCount("ArticleReviewTable"));
             Assert.Equal(1, CommonUtil.GetCountBySql("select count(*) from ArticleReviewTable where AID = 1003"));
             Assert.False(CommonUtil.IsLeaf("select count(*) from ArticleReviewTable where AID = 1003"));
-        }
-
-        static object[] Column(DataSet ds, string name)
-        {
-            return ds.Tables[0].Rows.Cast<DataRow>().Select(r => r[name]).ToArray();
         }
     }
 }

@@ -2,8 +2,10 @@ using DataAccess;
 using SqlServer;
 using System;
 using System.Configuration;
+using System.Data;
 using System.Data.SqlClient;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -32,6 +34,14 @@ namespace Tests
                 new SqlParameter("@PID", pid), new SqlParameter("@TypeCName", typeCName),
                 new SqlParameter("@LevelNum", levelNum), new SqlParameter("@Position", position));
             return Convert.ToInt32(SampleAccess.GetOneItem("select max(ID) from TypeTable"));
+        }
+
+        /// <summary>
+        /// The values of one column of the first table, row by row.
+        /// </summary>
+        public static object[] Column(DataSet ds, string name)
+        {
+            return ds.Tables[0].Rows.Cast<DataRow>().Select(r => r[name]).ToArray();
         }
     }
 }

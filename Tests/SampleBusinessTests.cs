@@ -1,7 +1,5 @@
 using DataAccess;
 using DataBusiness;
-using System.Data;
-using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -33,8 +31,8 @@ namespace Tests
             Assert.True(SampleBusiness.HasChildNode(id));
             DatabaseFixture.AddType(int.Parse(id), "child", 903, 1);
             Assert.False(SampleBusiness.HasChildNode(id));
-            Assert.Equal("child", SampleBusiness.GetMoreRow(id).Tables[0].Rows.Cast<DataRow>().Single()["TypeCName"]);
-            Assert.Equal("child", SampleBusiness.GetAllRow(id).Tables[0].Rows.Cast<DataRow>().Single()["TypeCName"]);
+            Assert.Equal(new object[] { "child" }, DatabaseFixture.Column(SampleBusiness.GetMoreRow(id), "TypeCName"));
+            Assert.Equal(new object[] { "child" }, DatabaseFixture.Column(SampleBusiness.GetAllRow(id), "TypeCName"));
         }
 
         [Fact]
@@ -45,7 +43,7 @@ namespace Tests
             SampleBusiness.Add("insert into MyTechnic(PID,OrderNum) values(904,1)");
             SampleBusiness.Add("insert into MyTechnic(PID,OrderNum,DelFlag) values(904,0,1)");
             SampleBusiness.Add("insert into MyTechnic(PID) values(904)");
-            Assert.Equal(new object[] { 1, 2 }, SampleBusiness.GetMyTechnic("904").Tables[0].Rows.Cast<DataRow>().Select(r => r["OrderNum"]));
+            Assert.Equal(new object[] { 1, 2 }, DatabaseFixture.Column(SampleBusiness.GetMyTechnic("904"), "OrderNum"));
             Assert.False(SampleBusiness.HasMyTechnicNode("904"));
         }
 
