@@ -28,9 +28,9 @@ namespace Tests
         public void ChildCategoriesAreFound()
         {
             string id = DatabaseFixture.AddType(0, "parent", 902, 1).ToString();
-            Assert.True(SampleBusiness.HasChildNode(id));
-            DatabaseFixture.AddType(int.Parse(id), "child", 903, 1);
             Assert.False(SampleBusiness.HasChildNode(id));
+            DatabaseFixture.AddType(int.Parse(id), "child", 903, 1);
+            Assert.True(SampleBusiness.HasChildNode(id));
             Assert.Equal(new object[] { "child" }, DatabaseFixture.Column(SampleBusiness.GetMoreRow(id), "TypeCName"));
             Assert.Equal(new object[] { "child" }, DatabaseFixture.Column(SampleBusiness.GetAllRow(id), "TypeCName"));
         }
@@ -38,13 +38,13 @@ namespace Tests
         [Fact]
         public void SkillsUnderANodeComeByOrderNum()
         {
-            Assert.True(SampleBusiness.HasMyTechnicNode("904"));
+            Assert.False(SampleBusiness.HasMyTechnicNode("904"));
             SampleBusiness.Add("insert into MyTechnic(PID,OrderNum) values(904,2)");
             SampleBusiness.Add("insert into MyTechnic(PID,OrderNum) values(904,1)");
             SampleBusiness.Add("insert into MyTechnic(PID,OrderNum,DelFlag) values(904,0,1)");
             SampleBusiness.Add("insert into MyTechnic(PID) values(904)");
             Assert.Equal(new object[] { 1, 2 }, DatabaseFixture.Column(SampleBusiness.GetMyTechnic("904"), "OrderNum"));
-            Assert.False(SampleBusiness.HasMyTechnicNode("904"));
+            Assert.True(SampleBusiness.HasMyTechnicNode("904"));
         }
 
         [Fact]

@@ -129,13 +129,13 @@ namespace DataBusiness
              {
                  new SqlParameter("@TypeID",id)
              };
-            bool result = true;
+            bool result = false;
             try
             {
                 int count = Convert.ToInt32(SampleAccess.GetOneItem(sql, parameters));
                 if (count > 0)
                 {
-                    result = false;
+                    result = true;
                 }
             }
             catch (Exception ex)
@@ -179,13 +179,13 @@ namespace DataBusiness
              {
                  new SqlParameter("@TypeID",id)
              };
-            bool result = true;
+            bool result = false;
             try
             {
                 int count = Convert.ToInt32(SampleAccess.GetOneItem(sql, parameters));
                 if (count > 0)
                 {
-                    result = false;
+                    result = true;
                 }
             }
             catch (Exception ex)
