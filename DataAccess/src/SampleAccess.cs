@@ -14,7 +14,6 @@ namespace DataAccess
         /// </summary>
         static string dataBaseString = ConfigurationManager.ConnectionStrings["SampleAccess"].ConnectionString;
 
-        static string dd = dataBaseString;
         #region 创建SqlCommand
         /// <summary>
         /// Fills the caller's connection and command and opens the connection; the caller owns both
